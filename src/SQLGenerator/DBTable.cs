@@ -26,7 +26,7 @@ namespace Library.SQLGenerator
 
         public string GenerateInsert(Dictionary<string, string> fields)
         {
-            return string.Format("INSERT INTO {0} ({1}) VALUES ({2})", table, string.Join(",", fields.Keys), string.Join(",", fields.Values.Select(Quote)));
+            return Insert(fields, "VALUES (", ")");
         }
 
         public string GenerateUpdate(Dictionary<string, string> fields, Dictionary<string, string> pk, string compare_field, string compare_value)
@@ -43,7 +43,12 @@ namespace Library.SQLGenerator
         public string GenerateCreateUpdate(Dictionary<string, string> fields, Dictionary<string, string> pk, string compare_field, string compare_value)
         {
             return GenerateUpdate(fields, pk, compare_field, compare_value) + ";\r\n"
-                + string.Format("INSERT INTO {0} ({1}) SELECT {2} WHERE NOT EXISTS (SELECT 1 FROM {0} {3})", table, string.Join(",", fields.Keys), string.Join(",", fields.Values.Select(Quote)), GenerateFilter(pk));
+                + Insert(fields, "SELECT ", " WHERE NOT EXISTS (SELECT 1 FROM " + table + " " + GenerateFilter(pk) + ")");
+        }
+
+        private string Insert(Dictionary<string, string> fields, string before, string after)
+        {
+            return string.Format("INSERT INTO {0} ({1}) {2}{3}{4}", table, string.Join(",", fields.Keys), before, string.Join(",", fields.Values.Select(Quote)), after);
         }
 
         private static string Quote(string value)
