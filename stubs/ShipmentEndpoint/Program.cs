@@ -3,7 +3,6 @@
 // It accepts Basic of those credentials or Bearer of the token, reads the request XML and answers
 // with the DataTarget Type and Key it read.
 using System;
-using System.IO;
 using System.Linq;
 using System.Net;
 using System.Text;
