@@ -66,6 +66,7 @@ namespace Library
                 log.Information("Content: " + content);
                 log.Information(string.Format("URI: {0}", uri));
 
+                using (_httpclient)
                 using (var request = new HttpRequestMessage(method, uri))
                 {
                     // The body is always sent as UTF-8 with the given media type, even for GET.

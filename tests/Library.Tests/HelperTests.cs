@@ -92,6 +92,23 @@ namespace Library.Tests
         }
 
         [Fact]
+        public async Task ConnectionIsClosedOnceTheCallIsDone()
+        {
+            var server = new TcpListener(IPAddress.Loopback, 0);
+            server.Start();
+            var sending = Helper.PostAsyncData("<a/>", new Uri("http://127.0.0.1:" + ((IPEndPoint)server.LocalEndpoint).Port + "/"), "", "", log, "post");
+            using (var connection = await server.AcceptTcpClientAsync())
+            {
+                var stream = connection.GetStream();
+                await stream.WriteAsync(Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Length: 5\r\n\r\nreply"));
+                var draining = stream.CopyToAsync(Stream.Null);
+                Assert.Equal("reply", await sending);
+                Assert.Same(draining, await Task.WhenAny(draining, Task.Delay(5000)));
+            }
+            server.Stop();
+        }
+
+        [Fact]
         public void ShipmentRequestHoldsTheValuesInTheirElements()
         {
             var request = XElement.Parse(Helper.XMLXUSRequestString("ForwardingShipment", "KEY1", "CPH", "ENT", "TST"));
