@@ -42,23 +42,23 @@ namespace Library
             {
                 // A new client is created per call, so headers set below apply only to this
                 // request.
-                var _httpclient = new System.Net.Http.HttpClient();
+                var httpClient = new System.Net.Http.HttpClient();
                 // A call that takes longer than 90 seconds is cancelled and ends in the catch
                 // blocks, returning an empty string.
-                _httpclient.Timeout = new TimeSpan(0, 0, 90);
+                httpClient.Timeout = new TimeSpan(0, 0, 90);
                 // With a password and a token, the token wins and a bearer header is sent; with
                 // neither, no Authorization header is added.
                 if (!string.IsNullOrWhiteSpace(password))
                 {
                     if (string.IsNullOrWhiteSpace(token))
-                        _httpclient.DefaultRequestHeaders.Add("Authorization", string.Format("Basic {0}", Convert.ToBase64String(System.Text.Encoding.ASCII.GetBytes(username + ":" + password))));
+                        httpClient.DefaultRequestHeaders.Add("Authorization", string.Format("Basic {0}", Convert.ToBase64String(System.Text.Encoding.ASCII.GetBytes(username + ":" + password))));
                     else
-                        _httpclient.DefaultRequestHeaders.Add("Authorization", string.Format("Bearer {0}", token));
+                        httpClient.DefaultRequestHeaders.Add("Authorization", string.Format("Bearer {0}", token));
                 }
                 else
                 {
                     if (!string.IsNullOrWhiteSpace(token))
-                        _httpclient.DefaultRequestHeaders.Add("Authorization", string.Format("Bearer {0}", token));
+                        httpClient.DefaultRequestHeaders.Add("Authorization", string.Format("Bearer {0}", token));
                 }
 
                 log.Information(logsdescription);
@@ -66,7 +66,7 @@ namespace Library
                 log.Information("Content: " + content);
                 log.Information(string.Format("URI: {0}", uri));
 
-                using (_httpclient)
+                using (httpClient)
                 using (var request = new HttpRequestMessage(method, uri))
                 {
                     // The body is always sent as UTF-8 with the given media type, even for GET.
@@ -74,7 +74,7 @@ namespace Library
                     {
                         request.Content = stringContent;
 
-                        using (var response = await _httpclient.SendAsync(request, HttpCompletionOption.ResponseHeadersRead).ConfigureAwait(false))
+                        using (var response = await httpClient.SendAsync(request, HttpCompletionOption.ResponseHeadersRead).ConfigureAwait(false))
                         {
                             // A non-success status throws here and is logged as a request failure,
                             // leaving the result empty.
