@@ -42,7 +42,7 @@ namespace Library
             {
                 // A new client is created per call, so headers set below apply only to this
                 // request.
-                var httpClient = new System.Net.Http.HttpClient();
+                var httpClient = new HttpClient();
                 // A call that takes longer than 90 seconds is cancelled and ends in the catch
                 // blocks, returning an empty string.
                 httpClient.Timeout = new TimeSpan(0, 0, 90);
@@ -51,7 +51,7 @@ namespace Library
                 if (!string.IsNullOrWhiteSpace(password))
                 {
                     if (string.IsNullOrWhiteSpace(token))
-                        httpClient.DefaultRequestHeaders.Add("Authorization", string.Format("Basic {0}", Convert.ToBase64String(System.Text.Encoding.ASCII.GetBytes(username + ":" + password))));
+                        httpClient.DefaultRequestHeaders.Add("Authorization", string.Format("Basic {0}", Convert.ToBase64String(Encoding.ASCII.GetBytes(username + ":" + password))));
                     else
                         httpClient.DefaultRequestHeaders.Add("Authorization", string.Format("Bearer {0}", token));
                 }
@@ -87,11 +87,11 @@ namespace Library
             }
             catch (HttpRequestException fhr)
             {
-                log.Error(string.Format("Someting wrong with the request. Unable to connect. ") + fhr.Message,fhr);
+                log.Error("Someting wrong with the request. Unable to connect. " + fhr.Message,fhr);
             }
             catch (Exception e)
             {
-                log.Error(string.Format("Someting wrong with the request. Unable to connect.. ") + e.Message,e);
+                log.Error("Someting wrong with the request. Unable to connect.. " + e.Message,e);
             }
             return result;
         }
