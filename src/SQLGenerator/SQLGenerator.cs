@@ -15,8 +15,7 @@ namespace Library.SQLGenerator
         }
         public static string GenerateSelect(string table, List<string> fields, Dictionary<string, string> filter, List<string> OrderBy)
         {
-            string sql = "";
-            sql = string.Format("SELECT {0} FROM {1} ", string.Join(",", fields), table);
+            string sql = string.Format("SELECT {0} FROM {1} ", string.Join(",", fields), table);
             if (filter != null) sql += DBTable.GenerateFilter(filter);
 
             if (OrderBy != null)
@@ -31,7 +30,7 @@ namespace Library.SQLGenerator
             return GetDelete(table, filters.ToDictionary());
         }
         public static string GetDelete(string table, Dictionary<string, string> filters) {
-            string sql = string.Format("DELETE FROM " + table + " WHERE ");
+            string sql = "DELETE FROM " + table + " WHERE ";
             var keys = filters.Keys.ToList();
             foreach (var key in keys)
             {
@@ -42,13 +41,10 @@ namespace Library.SQLGenerator
         }
         public static string GetInsert(string table, Dictionary<string, object> insert_list)
         {
-            string sql = "";
             var stringlist = insert_list.ConvertToStringValues();
 
             DBTable t = new DBTable(table, stringlist, new List<string>());
-            sql = t.GenerateInsert(stringlist);
-
-            return sql + ";\r\n";
+            return t.GenerateInsert(stringlist) + ";\r\n";
         }
 
         public static string GetUpsert(string table, Dictionary<string, object> insert_list, params string[] parameters)
@@ -63,7 +59,6 @@ namespace Library.SQLGenerator
         
         public static string GetUpsert(string table, Dictionary<string, object> insert_list, List<string> primary_keys, string compare_field, string compare_value)
         {
-            string sql = "";
             var stringlist = insert_list.ConvertToStringValues();
 
             DBTable t = new DBTable(table, stringlist, primary_keys);
@@ -74,9 +69,7 @@ namespace Library.SQLGenerator
                 pk.Add(key, insert_list[key].ToString());
             }
 
-            sql += t.GenerateCreateUpdate(stringlist, pk, compare_field, compare_value);
-
-            return sql;
+            return t.GenerateCreateUpdate(stringlist, pk, compare_field, compare_value);
         }
 
         public static string GetUpdate(string table, Dictionary<string, object> insert_list, List<string> primary_keys)
@@ -90,7 +83,6 @@ namespace Library.SQLGenerator
                                        string compare_field,
                                        string compare_value)
         {
-            string sql = "";
             var stringlist = insert_list.ConvertToStringValues();
 
             DBTable t = new DBTable(table, stringlist, primary_keys);
@@ -102,9 +94,7 @@ namespace Library.SQLGenerator
                 pk.Add(key, insert_list[key].ToString());
             }
 
-            sql = t.GenerateUpdate(stringlist, pk, compare_field, compare_value);
-
-            return sql;
+            return t.GenerateUpdate(stringlist, pk, compare_field, compare_value);
         }
         public static string GetWhereClause(Dictionary<string, string> filters)
         {
