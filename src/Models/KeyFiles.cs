@@ -11,11 +11,11 @@ namespace Library.Models
         /// </summary>    
         public string companycode { get; set; }
         /// <summary>  
-        //  From Login in CustomerTradingPartner settings on WISE.
+        /// From Login in CustomerTradingPartner settings on WISE.
         /// </summary>    
         public string entrerpriseid { get; set; }
         /// <summary>  
-        //   From Server in CustomerTradingPartner settings on WISE.
+        /// From Server in CustomerTradingPartner settings on WISE.
         /// </summary>    
         public string serverid { get; set; }
         /// <summary>  
